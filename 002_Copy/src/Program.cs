@@ -56,7 +56,7 @@ namespace Copy
             string fullPath = Path.GetFullPath(path);
             // The trailing separator keeps a sibling like "C:\App2\x" from matching the folder
             // "C:\App". An empty folder never contains anything.
-            string baseDir = Path.GetFullPath(folder).TrimEnd('\\', '/') + "\\";
+            string baseDir = Path.GetFullPath(folder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             return fullPath.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase);
         }
 
@@ -301,7 +301,7 @@ namespace Copy
 
                 // The program folder is re-encoded so that the "run" argument stays a single
                 // token.
-                ProcessStartInfo psi = new ProcessStartInfo(launchUtilityFull, "run " + AppProgramFolder.Replace(" ", "<SPC>"));
+                ProcessStartInfo psi = new ProcessStartInfo(Path.GetFullPath(launchUtilityFull), "run " + AppProgramFolder.Replace(" ", "<SPC>"));
                 Process prs = new Process();
                 prs.StartInfo = psi;
                 prs.Start();
@@ -325,7 +325,7 @@ namespace Copy
                 // Removing "Rollback\" maps the backup to the folder that holds Rollback. For
                 // example, "D:\Data\Rollback\a.dll" becomes "D:\Data\a.dll". Files are restored
                 // only into that folder, and only where a file already exists there.
-                string dest = rFile.Replace("Rollback\\", "");
+                string dest = rFile.Replace(ROLLBACK_FOLDER + Path.DirectorySeparatorChar, "");
                 try
                 {
                     if (File.Exists(dest)) File.Copy(rFile, dest, true);
