@@ -318,4 +318,20 @@ namespace AutomaticUpdateAgent
         }
     }
 
+    /// <summary>
+    /// Тип группы, в списке обновления задается числом (groupType)
+    /// </summary>
+    public enum GroupType
+    {
+    }
+
+    /// <summary>
+    /// Тип файла, в списке обновления задается числом (fileType); Logo включается всегда
+    /// </summary>
+    public enum FileType
+    {
+        File,
+        Logo
+    }
+
 }
