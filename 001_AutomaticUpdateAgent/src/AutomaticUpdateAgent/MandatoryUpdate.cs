@@ -112,6 +112,10 @@ namespace AutomaticUpdateAgent
 
 
 
+			// The handle is made before the worker starts, so that an update which ends before
+			// ShowDialog is posted to the dialog's thread instead of being reset by ShowDialog.
+			this.CreateHandle();
+
 			// A background thread does not keep the process alive if the dialog's thread exits
 			// first.
 			updaterThread = new Thread(new ThreadStart(this.StartUpdate));
