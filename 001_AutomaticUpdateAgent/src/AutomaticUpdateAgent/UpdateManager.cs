@@ -100,10 +100,11 @@ namespace AutomaticUpdateAgent
 
                 // Записи, уже установленные Copy.exe после прошлого полного обновления
                 List<string> installed = new List<string>();
-                if (File.Exists(AppDataFolder + "\\" + Copy.Program.FUpdateFile))
+                string installedListFile = AppDataFolder + "\\" + Copy.Program.FUpdateFile;
+                if (File.Exists(installedListFile))
                 {
                     XmlDocument installedList = new XmlDocument();
-                    installedList.Load(AppDataFolder + "\\" + Copy.Program.FUpdateFile);
+                    installedList.Load(installedListFile);
                     foreach (XmlNode node in installedList.GetElementsByTagName("updateList")[0].ChildNodes)
                         installed.Add(EntryKey(node));
                 }
