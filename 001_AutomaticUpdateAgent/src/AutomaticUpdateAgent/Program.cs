@@ -34,6 +34,9 @@ namespace AutomaticUpdateAgent
                 Process.Start(new ProcessStartInfo(Path.Combine(Application.StartupPath, "Copy.exe"),
                     updateManager.AppDataFolder.Replace(" ", "<SPC>") + " " + programFolder.Replace(" ", "<SPC>")));
             }
+            // An interrupted worker may outlive Stop() (Mono doesn't abort a thread after Suspend/Resume),
+            // so end the process here.
+            Environment.Exit(0);
             return 0;
         }
     }
