@@ -1,10 +1,14 @@
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace UpdateAgent.Tests
 {
+    // The tests that show a form run one at a time, so that a test finds its own form.
+    [Collection("Forms")]
     public class CopyTests
     {
         /// <summary>
@@ -88,18 +92,43 @@ namespace UpdateAgent.Tests
         }
 
         [Fact]
-        public void RollBackPutsTheBackupsBackIntoTheFolderThatHoldsRollback()
+        public void CancelPutsTheReplacedFilesBackWhereTheyWere()
         {
             using (TestFolder root = new TestFolder())
             {
-                root.Write("Rollback/a.dll", "backup");
-                root.Write("a.dll", "new");
+                string data = root.Combine("data");
+                string program = root.Combine("prog");
+                root.Write("data/$$TMP$$/updateList.xml",
+                    "<update><updateList>" +
+                    "<file path=\"[%PROGRAM%]\\bin\" name=\"a.dll\" relativeDir=\"\" />" +
+                    "<file path=\"[%PROGRAM%]\\blocked\" name=\"b.dll\" relativeDir=\"\" />" +
+                    "</updateList></update>");
+                root.Write("data/$$TMP$$/a.dll", "new a");
+                root.Write("data/$$TMP$$/b.dll", "new b");
+                root.Write("data/a.dll", "data a");
+                root.Write("prog/bin/a.dll", "old a");
+                root.Write("prog/blocked", "a file where b.dll's folder should be");
+                // The agent that Copy.exe starts at the end: here a copy of Copy.exe, which finds no list.
+                File.Copy(typeof(Copy.Program).Assembly.Location, root.Combine("prog/AutomaticUpdateAgent.exe"));
 
-                typeof(Copy.Program).GetMethod("RollBack", BindingFlags.NonPublic | BindingFlags.Static)
-                    .Invoke(null, new object[] { root.Path + "\\Rollback" });
+                // b.dll's folder can't be made, so its copy fails until the user presses Cancel.
+                Thread canceller = new Thread(() =>
+                {
+                    while (Application.OpenForms.Count == 0)
+                        Thread.Sleep(100);
+                    Form box = Application.OpenForms[0];
+                    box.Invoke(new MethodInvoker(() => box.DialogResult = DialogResult.Cancel));
+                });
+                canceller.IsBackground = true;
+                canceller.Start();
+                Assert.Equal(0, typeof(Copy.Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { new[] { data, program } }));
 
-                Assert.Equal("backup", File.ReadAllText(root.Combine("a.dll")));
-                Assert.False(Directory.Exists(root.Combine("Rollback")));
+                Assert.Equal("old a", File.ReadAllText(root.Combine("prog/bin/a.dll")));
+                Assert.Equal("data a", File.ReadAllText(root.Combine("data/a.dll")));
+                Assert.False(Directory.Exists(root.Combine("data/Rollback")));
+                Assert.True(File.Exists(root.Combine("data/$$TMP$$/updateList.xml")));
+                Assert.False(File.Exists(root.Combine("data/updateList.xml")));
             }
         }
     }

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace UpdateAgent.Tests
 {
+    [Collection("Forms")]
     public class UpdateTests
     {
         private const string List =

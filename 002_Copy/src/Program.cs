@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Xml;
@@ -24,6 +25,8 @@ namespace Copy
         public static string AppProgramFolder = "";
 
         private static int errorOccuredCount = 0;
+        // Where each backup in the rollback folder was copied from, by the backup's file name.
+        private static Dictionary<string, string> rollBackSources = new Dictionary<string, string>();
         #endregion
 
         /// <summary>
@@ -200,6 +203,7 @@ namespace Copy
                                     // only logged, for example when dest does not exist yet.
                                     File.Copy(dest, rollBackDir + "\\" + Path.GetFileName(dest));
                                     File.SetAttributes(rollBackDir + "\\" + Path.GetFileName(dest), FileAttributes.Normal);
+                                    rollBackSources[Path.GetFileName(dest)] = dest;
                                 }
                                 catch (Exception e)
                                 {
@@ -322,10 +326,10 @@ namespace Copy
             string[] rollBackFiles = Directory.GetFiles(rollBackFolder);
             foreach (string rFile in rollBackFiles)
             {
-                // Removing "Rollback\" maps the backup to the folder that holds Rollback. For
-                // example, "D:\Data\Rollback\a.dll" becomes "D:\Data\a.dll". Files are restored
-                // only into that folder, and only where a file already exists there.
-                string dest = rFile.Replace(ROLLBACK_FOLDER + Path.DirectorySeparatorChar, "");
+                // Each backup goes back to the file it was copied from, and only where that file
+                // still exists.
+                string dest;
+                if (!rollBackSources.TryGetValue(Path.GetFileName(rFile), out dest)) continue;
                 try
                 {
                     if (File.Exists(dest)) File.Copy(rFile, dest, true);
