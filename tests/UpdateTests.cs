@@ -21,10 +21,11 @@ namespace UpdateAgent.Tests
 
         /// <summary>
         /// Shows the Mandatory Update dialog for a new UpdateManager, as Main does, and returns its
-        /// result; lateShow shows it only once the update has ended.
+        /// result and the progress text it showed last; lateShow shows it only once the update has ended.
         /// </summary>
-        private static ErrorCodes ShowMandatoryUpdate(string url, string dataFolder, bool lateShow = false)
+        private static ErrorCodes ShowMandatoryUpdate(string url, string dataFolder, out string progressText, bool lateShow = false)
         {
+            string shownText = null;
             UpdateManager manager = new UpdateManager(url, "Test");
             manager.AppDataFolder = dataFolder;
             ErrorCodes result = ErrorCodes.ERR_INSTALLATION_INTERRUPTED;
@@ -38,12 +39,14 @@ namespace UpdateAgent.Tests
                         Thread.Sleep(500);
                     mandatoryUpdate.ShowDialog();
                     result = mandatoryUpdate.errCode;
+                    shownText = mandatoryUpdate.Controls["installationPanelLabel1"].Text;
                 }
             });
             dialogThread.IsBackground = true;
             dialogThread.SetApartmentState(ApartmentState.STA);
             dialogThread.Start();
             Assert.True(dialogThread.Join(60000), "the dialog did not close");
+            progressText = shownText;
             return result;
         }
 
@@ -64,7 +67,10 @@ namespace UpdateAgent.Tests
                     "<file path=\"[%PROGRAM%]\" name=\"changed.dll\" relativeDir=\"\" size=\"3\" />" +
                     "<file path=\"[%PROGRAM%]\" name=\"same.dll\" relativeDir=\"\" size=\"4\" />" +
                     "</updateList></update>");
-                Assert.Equal(ErrorCodes.UPDATES_DOWNLOADED, ShowMandatoryUpdate(http.Url, data.Path));
+                // Shown late, the dialog handles every progress event after the download.
+                string progressText;
+                Assert.Equal(ErrorCodes.UPDATES_DOWNLOADED, ShowMandatoryUpdate(http.Url, data.Path, out progressText, true));
+                Assert.EndsWith("[100%]", progressText);
 
                 string tmp = data.Combine("$$TMP$$");
                 Assert.Equal(new[] { "bin/new.dll", "changed.dll", "succes.dat", "updateList.xml" },
@@ -74,7 +80,7 @@ namespace UpdateAgent.Tests
                 Assert.Equal("changed dll", File.ReadAllText(data.Combine("$$TMP$$/changed.dll")));
 
                 File.Copy(data.Combine("$$TMP$$/updateList.xml"), data.Combine("updateList.xml"), true);
-                Assert.Equal(ErrorCodes.NO_UPDATES, ShowMandatoryUpdate(http.Url, data.Path));
+                Assert.Equal(ErrorCodes.NO_UPDATES, ShowMandatoryUpdate(http.Url, data.Path, out progressText));
             }
         }
 
@@ -83,8 +89,9 @@ namespace UpdateAgent.Tests
         {
             using (TestFolder data = new TestFolder())
             {
+                string progressText;
                 Assert.Equal(ErrorCodes.ERR_SERVER_UNAVAILABLE,
-                    ShowMandatoryUpdate("http://127.0.0.1:" + FolderServer.FreePort() + "/", data.Path, true));
+                    ShowMandatoryUpdate("http://127.0.0.1:" + FolderServer.FreePort() + "/", data.Path, out progressText, true));
             }
         }
     }

@@ -183,10 +183,9 @@ namespace AutomaticUpdateAgent
 				if (installationProgress.Maximum != totalSize)
 					installationProgress.Maximum = (int)totalSize;
 
-				installationProgress.Value += downloadedSize + fileCurrent;
-				// Finished-file sizes are added once and then reset so the next event does not
-				// count them again.
-				downloadedSize = 0;
+				// The finished files and the current file so far; sizes above the list's total stop
+				// at the maximum.
+				installationProgress.Value = Math.Min(downloadedSize + fileCurrent, installationProgress.Maximum);
 
 				installationPanelLabel1.Text = MakeText(null);
 			}

@@ -135,7 +135,8 @@ namespace AutomaticUpdateAgent
                 {
                     string name = node.Attributes["name"].Value;
                     string relativeDir = node.Attributes["relativeDir"].Value;
-                    downloader.OnProgress = delegate(long size) { OnProgress(Stages.STAGE_DOWNLOADING, name, null, size); };
+                    long fileProgress = 0;
+                    downloader.OnProgress = delegate(long size) { fileProgress += size; OnProgress(Stages.STAGE_DOWNLOADING, name, null, fileProgress); };
                     // Copy.exe reads the file from $$TMP$$ + relativeDir + "\" + name
                     if (!downloader.DownLoad(UpdateUrl.TrimEnd('/') + relativeDir.Replace("\\", "/") + "/", name,
                                              TmpFolder + relativeDir.Replace("/", "\\") + "\\" + name, false))
@@ -143,7 +144,7 @@ namespace AutomaticUpdateAgent
                         Log("Fail to download " + relativeDir + "/" + name);
                         return ErrorCodes.ERR_UPDATE_FAILED;
                     }
-                    OnProgress(Stages.STAGE_DOWNLOADED, name);
+                    OnProgress(Stages.STAGE_DOWNLOADED, name, null, null, fileProgress);
                 }
 
                 File.WriteAllText(TmpFolder + "\\" + SUCCES_UPDATE, "");
