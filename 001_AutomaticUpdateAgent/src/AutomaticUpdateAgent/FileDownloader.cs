@@ -246,6 +246,8 @@ namespace AutomaticUpdateAgent
                                 ReadStream.Close();
                             throw new Exception("File not exist on server: " + path + fileName);
                         }
+                        // На запрос с диапазоном приходит только остаток файла
+                        FileSize += DownloadedSize;
                     }
                     catch (Exception e)
                     {
@@ -277,8 +279,8 @@ namespace AutomaticUpdateAgent
                     {
                         try
                         {
-                            if (DownloadedSize == 0)
-                                WriteStream = new FileStream(tmpFileName, FileMode.Create);
+                            if (WriteStream == null)
+                                WriteStream = new FileStream(tmpFileName, DownloadedSize == 0 ? FileMode.Create : FileMode.Append);
 
                             do
                             {
@@ -452,7 +454,7 @@ namespace AutomaticUpdateAgent
 
             long FileSize = 0;                      //общий размер файла для скачивания 
             HttpWebRequest Req;                     //объект с информацией о запросе 
-            HttpWebResponse Res;                    //объект с информацией о ответе
+            HttpWebResponse Res = null;             //объект с информацией о ответе
             Byte[] data = new Byte[REQUEST_SIZE];   //буфер для чтения данных
             int size = 0;                           //количество считанных байтов
             long DownloadedSize = 0;                //количество скачанных байтов
@@ -509,12 +511,17 @@ namespace AutomaticUpdateAgent
                     else
                         Req.Proxy = null;
 
+                    // Закрываем предыдущее соединение, если такое есть.
+                    if (Res != null)
+                        Res.Close();
                     // Получаем ответ на наш запрос.
                     Res = (HttpWebResponse)Req.GetResponse();
                     // Получаем размер запрашиваемого файла. Если файла нет, то получаем
                     // в качестве значения -1
                     ReadStream = Res.GetResponseStream();
                     FileSize = Res.ContentLength;
+                    // На запрос с диапазоном приходит только остаток файла
+                    FileSize += DownloadedSize;
                 }
                 catch (Exception e)
                 {
@@ -532,15 +539,21 @@ namespace AutomaticUpdateAgent
                 {
                     try
                     {
-                        if (DownloadedSize == 0)
-                            WriteStream = new FileStream(tmpFileName, FileMode.Create);
+                        if (WriteStream == null)
+                            WriteStream = new FileStream(tmpFileName, DownloadedSize == 0 ? FileMode.Create : FileMode.Append);
 
                         do
                         {
                             // Если закончили работу (всё закончлось или отменили загрузку), то
                             // прерываем процесс
                             if (interruptDownloading)
+                            {
+                                // Закрываем открытые потоки.
+                                ReadStream.Close();
+                                Res.Close();
+                                WriteStream.Close();
                                 return false;
+                            }
                             // Читаем данные из входного потока.
                             size = ReadStream.Read(data, 0, REQUEST_SIZE);
 
@@ -596,6 +609,7 @@ namespace AutomaticUpdateAgent
                         {
                             WriteStream.Flush();
                             WriteStream.Close();
+                            WriteStream = null;
                         }
                         DialogResult res = MessageBox.Show(e.Message, Resources.getResource("errorOccuredDuring") + " " + fileName, MessageBoxButtons.RetryCancel);
                         if (res == DialogResult.Cancel)
