@@ -127,15 +127,20 @@ namespace AutomaticUpdateAgent
             }
         }
 
+        // Set by a press in the top strip; only then does a move drag the window.
+        private bool captionPressed;
+
         //events for moving the window
         private void OnMouseDown(object sender, MouseEventArgs e)
         {
+            captionPressed = false;
             if (sender is Control)
             {
                 // The press is mapped into form coordinates so that child controls follow the same
                 // rule: only the top 29 pixels of the form start a drag.
                 if (this.PointToClient((sender as Control).PointToScreen(e.Location)).Y > 29) return;
             }
+            captionPressed = true;
             this.BringToFront();
             Activate();
             
@@ -145,7 +150,7 @@ namespace AutomaticUpdateAgent
 
         private void OnMouseMove(Object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left)
+            if (e.Button == MouseButtons.Left && captionPressed)
             {
                 // Posting a caption press hands the rest of the drag to the system's own window
                 // move loop.
