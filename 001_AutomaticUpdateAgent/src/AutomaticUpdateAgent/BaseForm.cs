@@ -32,7 +32,8 @@ namespace AutomaticUpdateAgent
             // 421x232 client draws its outline up to x 420, y 231.
             r.Width -= 1;
             r.Height -= 1;
-            RoundRectangle(e.Graphics, r, 8, "", Color.White, Color.White,  Color.Black, new Pen(Color.FromArgb(223, 223, 223)), false, null, null,false,false);
+            using (Pen borderPen = new Pen(Color.FromArgb(223, 223, 223)))
+                RoundRectangle(e.Graphics, r, 8, "", Color.White, Color.White,  Color.Black, borderPen, false, null, null,false,false);
 
         }
 
@@ -92,12 +93,15 @@ namespace AutomaticUpdateAgent
             }
 
             #endregion
+            b.Dispose();
+            p.Dispose();
             if (sf != null && !String.IsNullOrEmpty(text))
             {
                 // rect is a copy, so moving the text 2 pixels down leaves the caller's rectangle
                 // unchanged.
                 rect.Y += 2;
-                gr.DrawString(text, f, new SolidBrush(textColor), rect, sf);
+                using (SolidBrush textBrush = new SolidBrush(textColor))
+                    gr.DrawString(text, f, textBrush, rect, sf);
             }
 
         }

@@ -287,6 +287,11 @@ namespace AutomaticUpdateAgent
 				}
 			}
 			base.Dispose(disposing);
+			// The logos loaded from files are released with the dialog.
+			if (disposing && logoImage != null)
+				logoImage.Dispose();
+			if (disposing && smallLogoImage != null)
+				smallLogoImage.Dispose();
 		}
 
 		#region Windows Form Designer generated code

@@ -119,12 +119,13 @@ namespace AutomaticUpdateAgent
                             else
                             {
                                 ((CustomTreeNode)gchilds[0]).Size += f.IntSize;
-                                // A second file in an existing subgroup merges into that node. Its
-                                // size is added to the node and to the total.
+                                // A second file in an existing subgroup merges into that node. The
+                                // total grows by the node's change in whole KB, which an untick of
+                                // the node takes off again.
                                 _size = 0;
                                 _temp = lblSize.Text.Split(' ')[0];
                                 int.TryParse(_temp, out _size);
-                                _size += f.IntSize / 1000;
+                                _size += ((CustomTreeNode)gchilds[0]).Size / 1000 - (((CustomTreeNode)gchilds[0]).Size - f.IntSize) / 1000;
                                 lblSize.Text = _size.ToString() + " KB";
                             }
                         }

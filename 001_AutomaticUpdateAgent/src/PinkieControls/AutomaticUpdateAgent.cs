@@ -299,8 +299,8 @@ namespace VelroZa.Controls
 			Rectangle trt = m_rtText;
 		
 			// Draw Text
-			SolidBrush brush = new SolidBrush( ForeColor );
-			g.DrawString( Text, Font, brush, trt, m_fmtText );
+			using ( SolidBrush brush = new SolidBrush( ForeColor ) )
+				g.DrawString( Text, Font, brush, trt, m_fmtText );
 
 			// If State is Animation Checkbox is UNCHECKED,Then ends.
 			if ( m_curState == ANICHECKSTATE.UNCHECKED ) return;
@@ -332,6 +332,8 @@ namespace VelroZa.Controls
 
 			// Release region;
 			g.Clip = oldClip;
+			oldClip.Dispose();
+			curClip.Dispose();
 		}
 		#endregion
 
