@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Threading;
-using AutomaticUpdateAgent;
 
 namespace AutomaticUpdateAgent
 {
@@ -48,10 +47,10 @@ namespace AutomaticUpdateAgent
 			InitializeComponent();
 		}
 
-		public MandatoryUpdate(UpdateManager mamager)
+		public MandatoryUpdate(UpdateManager manager)
 			: this()
 		{
-			this.updateManager = mamager;
+			this.updateManager = manager;
 			installationPanelLabel1.Text = MakeText(null);
 			updateManager.Progress += new UpdProgressDelegate(updateManager_Progress);
 			
@@ -147,10 +146,9 @@ namespace AutomaticUpdateAgent
 				case Stages.STAGE_DOWNLOADING_FILES:
 					currentFile = Resources.getResource("Start downloading files");
 
-					long uiTotal = (long)args[1];
 					// The progress bar maximum is an int, so totals above int.MaxValue cannot be
 					// shown correctly.
-					this.totalSize = (int)uiTotal;
+					this.totalSize = (int)(long)args[1];
 					break;
 
 				case Stages.STAGE_DOWNLOADED:
@@ -219,7 +217,7 @@ namespace AutomaticUpdateAgent
 			// Percent is shown only once a maximum is known; for example value 512 of maximum 2048
 			// gives "25%".
 			if (installationProgress.Maximum > 0)
-				perCent = Math.Round((((double)installationProgress.Value / (double)installationProgress.Maximum) * 100), 0) + "%";
+				perCent = Math.Round((((double)installationProgress.Value / installationProgress.Maximum) * 100), 0) + "%";
 			return " " + updateManager.AppDataFolderOnly + "- Updating" + (perCent != null ? " [" + perCent + "]" : "");
 		}
 
