@@ -85,8 +85,8 @@ namespace Copy
 
             // "<SPC>" stands for a space in the arguments. The agent is started with the same
             // encoding.
-            AppDataFolder = args[0].ToString().Replace("<SPC>", " ");
-            AppProgramFolder = args[1].ToString().Replace("<SPC>", " ");
+            AppDataFolder = args[0].Replace("<SPC>", " ");
+            AppProgramFolder = args[1].Replace("<SPC>", " ");
 
             XmlDocument updateListFile = new XmlDocument();
             try
